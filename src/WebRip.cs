@@ -147,8 +147,12 @@ namespace WebRip
 					Match m = s_regAppleTrailerPath.Match(uf.URL);
 					// Inserts "h" between the underscore and the number, so "_480p.mov" becomes
 					// "_h480p.mov"; when no digits are present, "_p.mov" becomes "_hp.mov".
-					listNew.Add(URLFile.GetURLFile(m.Groups[1].ToString()+m.Groups[2].ToString()+"h"+m.Groups[3].ToString()+m.Groups[4].ToString(), false));
-					listRemove.Add(uf);
+					URLFile ufNew = URLFile.GetURLFile(m.Groups[1].ToString()+m.Groups[2].ToString()+"h"+m.Groups[3].ToString()+m.Groups[4].ToString(), false);
+					if( ufNew != null )
+					{
+						listNew.Add(ufNew);
+						listRemove.Add(uf);
+					}
 				}
 			}
 
