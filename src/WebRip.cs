@@ -135,10 +135,10 @@ namespace WebRip
 		
       private static Regex	s_regAppleTrailerPath = new Regex(@"(.*)(_)(\d+)?(p.mov)", RegexOptions.IgnoreCase);
 				
-      public static void TranslateAppleTrailerPaths(System.Collections.Generic.List<URLFile> listFiles)
+      public static void TranslateAppleTrailerPaths(List<URLFile> listFiles)
 		{
-			System.Collections.Generic.List<URLFile> listRemove = new System.Collections.Generic.List<URLFile>();
-			System.Collections.Generic.List<URLFile> listNew = new System.Collections.Generic.List<URLFile>();
+			List<URLFile> listRemove = new List<URLFile>();
+			List<URLFile> listNew = new List<URLFile>();
 
 			foreach( URLFile uf in listFiles )
 			{
